@@ -1,0 +1,278 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using IDRSNET;
+
+namespace ZonalRecognition
+{
+    /// <summary>
+    /// Console helpers that build, edit and list the recognition zones; a zone refers to a context
+    /// only through its style value, which is the context identifier.
+    /// </summary>
+    class CsZonesConfigHelper
+    {
+        public static void AddZone(CMultiContext objMultiContext, 
+                                        ref IList<CRecognitionZone> rlstRecognitionZones)
+        {
+            eZoneType revZoneType = eZoneType.eZT_TEXT;
+            uint uiStyle = 0;
+            CIDRSRect objRect = new CIDRSRect();
+            // GetZoneData leaves the defaults in place when the user picks "Return" or enters an
+            // unknown choice, so a TEXT zone with an empty rectangle and style 0 is still added.
+            GetZoneData(objMultiContext, ref revZoneType, ref uiStyle, ref objRect);
+
+            CRecognitionZone objZone = new CRecognitionZone(objRect, revZoneType, uiStyle);
+            rlstRecognitionZones.Add(objZone);
+        }
+        
+        
+        /// <summary>
+        /// Fills the outputs in place: the rectangle is copied into argRect by op_Assign, and
+        /// ruiStyle is changed only when at least one context exists.
+        /// </summary>
+        public static void GetZoneData(CMultiContext objMultiContext, ref eZoneType revZoneType,
+            ref uint ruiStyle, ref CIDRSRect argRect)
+        {
+            iDRSSetupLibNet.SampleUtils.StartConsoleMenu("Select Zone Type");
+            Console.WriteLine("(1) Ocr Text.");
+            Console.WriteLine("(2) Hand written text.");
+            Console.WriteLine("(3) Barcode.");
+            Console.WriteLine("(4) Return to previous menu.");
+            Console.Write("Please enter your choice : ");
+                        
+            string strRecognitionEngineChoice = Console.ReadLine().Trim();
+            // Choice "4" returns before the coordinates are read, and any other unknown input
+            // falls through with the zone type the caller passed in.
+            switch (strRecognitionEngineChoice)
+            {
+                case "1":
+                    revZoneType = eZoneType.eZT_TEXT;
+                    break;
+                case "2":
+                    revZoneType = eZoneType.eZT_HHW;
+                    break;
+                case "3":
+                        revZoneType = eZoneType.eZT_BARCODE;
+                        break;
+                case "4":
+                        return;
+            }
+            
+            GetDimensionsForZone(ref argRect);
+
+            // With no contexts the style keeps the caller's value, which is 0 from AddZone and
+            // UpdateZone.
+            if (objMultiContext.Count == 0)
+            {
+                Console.WriteLine("Cannot associate context because there are no contexts defined");              
+            }
+            else
+            {
+                Console.WriteLine("Please associate the zone with one of the defined Contexts : \n\n");
+                // Only the contexts matching the zone type are listed, but any number typed is
+                // accepted as the identifier and is not checked against the list.
+                switch (revZoneType)
+                {
+                    case eZoneType.eZT_TEXT:
+                        CsContextsConfigHelper.PrintContexts(objMultiContext, true, false, false);
+                        break;
+                    case eZoneType.eZT_HHW:
+                        CsContextsConfigHelper.PrintContexts(objMultiContext, false, false, true);
+                        break;
+                    case eZoneType.eZT_BARCODE:
+                        CsContextsConfigHelper.PrintContexts(objMultiContext, false, true, false);
+                        break;
+                }
+
+                ruiStyle = iDRSSetupLibNet.SampleUtils.GetAnswerAsUInteger("Select the \"CONTEXT IDENTIFIER\" from the above contexts : ");
+            }
+        }
+
+
+        /// <summary>
+        /// uiIndex is zero-based; casting a value above int.MaxValue gives a negative int, so
+        /// RemoveAt throws just as it does for any index past the end.
+        /// </summary>
+        public static void DeleteZone(uint uiIndex, ref IList<CRecognitionZone> rlstRecognitionZones)
+        {
+            rlstRecognitionZones.RemoveAt( (int) uiIndex);
+        }
+
+
+        public static void UpdateZone(CMultiContext objMultiContext, uint uiIndex, ref IList<CRecognitionZone> rlstRecognitionZones)
+        {
+            // ElementAt throws when the index is out of range, and that happens before any prompt
+            // is shown.
+            CRecognitionZone objZone = rlstRecognitionZones.ElementAt((int)uiIndex);         
+            CIDRSRect objRect = new CIDRSRect();
+            uint uiStyle = 0;
+            eZoneType revZoneType = eZoneType.eZT_TEXT;
+            GetZoneData(objMultiContext, ref revZoneType, ref uiStyle, ref objRect);
+
+            // The zone is rebuilt from a fresh rectangle, so the old coordinates are always
+            // replaced, even when the user returns from the type menu with an empty rectangle.
+            CPolygon polyPoly = new CPolygon(objRect); 
+            objZone.RecognitionZone = polyPoly;    
+            // Every known type assigns the same two fields; an unmatched type leaves the old type
+            // and style in place while the polygon above is still replaced.
+            switch (revZoneType)
+            {
+                case eZoneType.eZT_TEXT:
+                    objZone.ZoneType = revZoneType;
+                    objZone.ZoneStyle = uiStyle;
+                    break;
+                case eZoneType.eZT_HHW:
+                    objZone.ZoneType = revZoneType;
+                    objZone.ZoneStyle = uiStyle;
+                    break;
+                case eZoneType.eZT_BARCODE:
+                    objZone.ZoneType = revZoneType;
+                    objZone.ZoneStyle = uiStyle;
+                    break;
+            }
+        }
+
+
+        /// <summary>
+        /// Entries are numbered from 1, and ChangeZones subtracts 1 to turn the number the user
+        /// enters back into a list index.
+        /// </summary>
+        public static void PrintZones(IList<CRecognitionZone> rlstRecognitionZones)
+        {
+            Console.WriteLine("The zones defined by you : ");
+            if (rlstRecognitionZones.Count == 0)
+            {
+                Console.WriteLine("NO ZONES DEFINED");
+                Console.WriteLine("NOTE: If you don't define any zone, the default zone is the full page, with Zone Type as TEXT");
+                Console.WriteLine();
+                Console.WriteLine();
+                return;
+            }
+            else
+            {
+                Console.WriteLine();
+                Console.WriteLine();
+            }
+
+            // This is declared outside the loop, so a zone with an unlisted type prints the label
+            // of the zone before it.
+            string strZoneType = string.Empty;
+            int i = 1;
+            foreach (CRecognitionZone objZone in rlstRecognitionZones)
+            {
+                if (objZone.ZoneType == eZoneType.eZT_TEXT)
+                {
+                    strZoneType = "TEXT";
+                }
+                else if(objZone.ZoneType == eZoneType.eZT_HHW)
+                {
+                    strZoneType = "HANDWRITTEN";
+                }
+                else if(objZone.ZoneType == eZoneType.eZT_BARCODE)
+                {
+                        strZoneType = "BARCODE";
+                }
+                uint uiContextId = objZone.ZoneStyle;
+                Console.WriteLine(i + ") ZoneType: " +strZoneType + ", Top: " + objZone.RecognitionZone.BoundingRect.Top + ", " + "Left: " + objZone.RecognitionZone.BoundingRect.Left +
+                ", " + "Bottom: " + objZone.RecognitionZone.BoundingRect.Bottom + ", Right: " + objZone.RecognitionZone.BoundingRect.Right + ", CONTEXT IDENTIFIER: " + uiContextId);
+
+                i++;
+            }
+            Console.WriteLine();
+        }
+
+
+        public static void DeleteAllZones(ref IList<CRecognitionZone> rlstRecognitionZones)
+        {
+            rlstRecognitionZones.Clear();
+        }
+
+
+        /// <summary>
+        /// Coordinates are entered in the order Top, Left, Bottom, Right, which is the order the
+        /// CIDRSRect constructor takes them in. Convert.ToUInt32 throws on empty, non-numeric or
+        /// negative input, and nothing checks that Top is less than Bottom.
+        /// </summary>
+        public static void GetDimensionsForZone(ref CIDRSRect argRectZoneDimensions)
+        {
+            Console.WriteLine("Coordinates for new zone:\n");
+            
+            Console.Write("Enter value for Top: ");
+            String sTop = Console.ReadLine().Trim();
+            
+            Console.Write("Enter value for Left: ");
+            String sLeft = Console.ReadLine().Trim();
+            
+            Console.Write("Enter value for Bottom: ");
+            String sBottom = Console.ReadLine().Trim();
+            
+            Console.Write("Enter value for Right: ");
+            String sRight = Console.ReadLine().Trim();
+
+            
+            CIDRSRect objRect = new CIDRSRect((Convert.ToUInt32(sTop)),
+                                              (Convert.ToUInt32(sLeft)),
+                                              (Convert.ToUInt32(sBottom)),
+                                              (Convert.ToUInt32(sRight)));
+
+            // The new rectangle is copied into the caller's object rather than replacing the
+            // reference, so the caller's CIDRSRect instance is the one that gets filled.
+            argRectZoneDimensions.op_Assign(objRect);
+        }
+
+
+        public static void ChangeZones(CMultiContext objMultiContext, ref IList<CRecognitionZone> rlstRecognitionZones)
+        {
+            String sUserChoice;
+            // The delete path keeps this value between passes: if the number typed does not parse,
+            // the previously used number is reused. With the starting value of 1 that deletes the
+            // first zone.
+            uint uiZoneIndex = 1;
+
+            do
+            {
+                PrintZones(rlstRecognitionZones);
+                iDRSSetupLibNet.SampleUtils.StartConsoleMenu("Add/Update/Delete zones");
+                Console.WriteLine("(1) Add new zone.");
+                Console.WriteLine("(2) Update existing zone.");
+                Console.WriteLine("(3) Delete existing zone.");
+                Console.WriteLine("(4) Delete all zones.");
+                Console.WriteLine("(5) Return to previous menu.");
+                Console.Write("Please enter your choice : ");
+                sUserChoice = Console.ReadLine().ToLower().Trim();
+                switch (sUserChoice)
+                {
+                    case "1":
+                        AddZone(objMultiContext, ref rlstRecognitionZones);
+                        break;
+                    case "2":
+                        {
+                            Console.WriteLine("Which zone you want to update. Please enter the number: ");
+                            uiZoneIndex = Convert.ToUInt32(Console.ReadLine());
+                            // Entering 0 makes uiIndex-1 wrap around to uint.MaxValue, and the int
+                            // cast in UpdateZone turns that into -1.
+                            UpdateZone(objMultiContext, uiZoneIndex-1, ref rlstRecognitionZones);
+                        }
+                        break;
+                    case "3":
+                        {
+                            Console.WriteLine("Which zone you want to delete. Please enter the number: ");
+                            uint uiEnteredIndex;
+                            if (uint.TryParse(Console.ReadLine(), out uiEnteredIndex))
+                            {
+                                uiZoneIndex = uiEnteredIndex;
+                            }
+                            DeleteZone(uiZoneIndex-1, ref rlstRecognitionZones);
+                        }
+                        break;
+                    case "4":
+                        DeleteAllZones(ref rlstRecognitionZones);
+                        break;
+                    case "5":
+                        return;
+                }
+            }
+            while (sUserChoice != "5");
+        }
+    }
+}
