@@ -397,9 +397,8 @@ namespace ZonalRecognition
             m_bThreshold = 0;
             m_bDetectTextOrientation = false;
             m_evLanguage = Language.LANGUAGE_ENGLISH;
-            // Cleared here and built after each call in Run; RestoreParameters also lands here but
-            // does not rebuild it.
-            m_objMultiContext = null;
+            // The multicontext is built once in Run and kept here, so that the zone and context
+            // menus still have it after RestoreParameters.
         }
 
         /// <summary>
@@ -533,9 +532,9 @@ namespace ZonalRecognition
                 ColorMode enColorMode;
                 objImage.GetProperties(out uiHeight, out uiWidth, out enColorMode, out uiResolution);
 
-                // The rectangle starts at 0,0, so for a 2480x3508 image it covers 0..2480 by
-                // 0..3508.
-                CIDRSRect rectFileDimensions = new CIDRSRect(0, 0, uiWidth, uiHeight); 
+                // The constructor takes top, left, bottom, right, so for a 2480x3508 image the
+                // rectangle covers 0..2480 by 0..3508.
+                CIDRSRect rectFileDimensions = new CIDRSRect(0, 0, uiHeight, uiWidth); 
                 // Copies into the caller's rectangle object, since the local is released with this
                 // scope.
                 argRectFileDimensions.op_Assign(rectFileDimensions);
