@@ -8,7 +8,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using iDRSLib;
-using ColorMode = IDRSNET.ColorMode;
 
 namespace IDRSNET
 {
