@@ -179,9 +179,9 @@ namespace IDRSNET
 
         public bool DetectSlantedBarcodes { get; set; }
 
-        public int MinBarcodeHeight { get; private set; }
+        internal int MinBarcodeHeight { get; private set; }
 
-        public int MaxBarcodeHeight { get; private set; }
+        internal int MaxBarcodeHeight { get; private set; }
 
         public void SetBarcodeType(eBarcodeType enBarcodeType)
         {
@@ -205,7 +205,7 @@ namespace IDRSNET
             m_dictTypeParameters[enBarcodeType] = argParameters;
         }
 
-        public CIDRSBarcodeAdvancedParameters GetTypeParameters(eBarcodeType enBarcodeType)
+        internal CIDRSBarcodeAdvancedParameters GetTypeParameters(eBarcodeType enBarcodeType)
         {
             CIDRSBarcodeAdvancedParameters objParameters;
             if (m_dictTypeParameters.TryGetValue(enBarcodeType, out objParameters) || m_dictTypeParameters.TryGetValue(eBarcodeType.UNKNOWN, out objParameters))
