@@ -227,12 +227,18 @@ namespace IDRSNET
         {
             var objImage = new CImage(null);
             objImage.Load(strFilePath, uiPageIndex);
-            SetSourceImage(objImage, bLoadInColor);
+            ReplaceSourceImage(objImage);
         }
 
         public void SetSourceImage(CImage argImage, bool bCopy)
         {
-            SourceImage = (CImage)argImage.Clone();
+            ReplaceSourceImage((CImage)argImage.Clone());
+        }
+
+        private void ReplaceSourceImage(CImage objImage)
+        {
+            SourceImage?.Dispose();
+            SourceImage = objImage;
             Results = null;
         }
 
