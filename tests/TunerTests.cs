@@ -3,6 +3,8 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 using Tuner::OCRTuner;
 using IDRSNET;
@@ -86,6 +88,18 @@ namespace IDRSSamples.Tests
             Assert.StartsWith("# List of barcode types", objSettings.BarcodeTypes[0]);
             Assert.Equal(new[] { eBarcodeType.QrCode }, TunerForm.GetBarcodeTypes(objSettings).ToArray());
             Assert.Equal(new[] { Language.SwissGerman }, TunerForm.GetLanguages(objSettings).ToArray());
+
+            // A double-click in the window toggles the selected entry, and its list box shows it;
+            // the form's binding context, made as the window shows, fills the list boxes.
+            using (var frmTuner = new TunerForm())
+            {
+                var lstLanguages = (ListBox)typeof(TunerForm).GetField("m_lstLanguages", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(frmTuner);
+                Assert.NotNull(frmTuner.BindingContext);
+                lstLanguages.SelectedIndex = 1;
+                typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(lstLanguages, new object[] { EventArgs.Empty });
+                Assert.Equal("#German", frmTuner.Settings.Languages[1]);
+                Assert.Equal("#German", lstLanguages.GetItemText(lstLanguages.Items[1]));
+            }
         }
     }
 }

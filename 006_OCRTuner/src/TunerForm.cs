@@ -105,6 +105,8 @@ namespace OCRTuner
                 return;
             string strEntry = lstEntries[iIndex];
             lstEntries[iIndex] = strEntry.StartsWith("#") ? strEntry.Substring(1) : "#" + strEntry;
+            // A list box redraws on a reset, not when one entry is replaced.
+            lstEntries.ResetBindings();
         }
 
         /// <summary>
