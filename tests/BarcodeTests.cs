@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 using Barcode::SharpBarcode15;
 
-namespace IDRSSamples.Tests
+namespace Samples.Tests
 {
     /// <summary>
     /// SharpBarcode15's menu behind the licence check: its RunDemo as Main runs it.

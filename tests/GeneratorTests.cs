@@ -2,11 +2,12 @@ extern alias Generator;
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Win32;
 using Xunit;
 using GeneratorProgram = Generator::idrs_generate_license_file_net.Program;
 
-namespace IDRSSamples.Tests
+namespace Samples.Tests
 {
     /// <summary>
     /// The licence-file generator and the setup flow that reads its file, the registry and the
@@ -92,7 +93,7 @@ namespace IDRSSamples.Tests
         [Fact]
         public void RegistrySetupReadsTheKeysAndIsRefused()
         {
-            const string strLocation = @"SOFTWARE\BRAROZO\iDRS15";
+            string strLocation = (string)typeof(Generator::iDRSSetupLibNet.SampleSetup).GetField("RegistryLocation", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             using (RegistryKey objKey = Registry.LocalMachine.CreateSubKey(strLocation))
             {
                 objKey.SetValue("LicenseType", 4, RegistryValueKind.DWord);
@@ -111,7 +112,7 @@ namespace IDRSSamples.Tests
             }
             finally
             {
-                Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\BRAROZO");
+                Registry.LocalMachine.DeleteSubKeyTree(strLocation);
             }
         }
     }

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 using Html::CsImage2Html15;
 
-namespace IDRSSamples.Tests
+namespace Samples.Tests
 {
     /// <summary>
     /// CsImage2Html15 behind the licence check: its Application as Main runs it.

@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 using Reader::SharpReader15;
 
-namespace IDRSSamples.Tests
+namespace Samples.Tests
 {
     /// <summary>
     /// SharpReader15's menu behind the licence check: its Application.Run as Main runs it.

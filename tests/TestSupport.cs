@@ -10,7 +10,7 @@ using ZXing.Common;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-namespace IDRSSamples.Tests
+namespace Samples.Tests
 {
     /// <summary>
     /// Runs a program's code with the given console input and returns what it printed.
@@ -94,7 +94,7 @@ namespace IDRSSamples.Tests
     {
         public TempFolder()
         {
-            Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "idrs-tests-" + Guid.NewGuid().ToString("N"));
+            Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "samples-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path);
         }
 

@@ -9,7 +9,7 @@ using Xunit;
 using Tuner::OCRTuner;
 using IDRSNET;
 
-namespace IDRSSamples.Tests
+namespace Samples.Tests
 {
     /// <summary>
     /// OCRTuner's main window behind the licence check: its recognition step, as the Recognize

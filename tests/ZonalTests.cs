@@ -9,7 +9,7 @@ using ZXing;
 using ZXing.Common;
 using Zonal::ZonalRecognition;
 
-namespace IDRSSamples.Tests
+namespace Samples.Tests
 {
     /// <summary>
     /// ZonalRecognition's menu behind the licence check: CZonalRecognitionApplication.Run as

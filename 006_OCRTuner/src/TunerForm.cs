@@ -73,7 +73,7 @@ namespace OCRTuner
         {
             base.OnLoad(e);
             m_bIsIDRSReady = SampleUtils.SetupIDRS() == 0 && SampleUtils.IsIDRSEnvironmentReady(true, true, true, true, true);
-            m_lblStatus.Text = m_bIsIDRSReady ? "iDRS is ready." : "iDRS is not correctly configured: recognition is off.";
+            m_lblStatus.Text = m_bIsIDRSReady ? "The SDK is ready." : "The SDK is not correctly configured: recognition is off.";
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)
@@ -86,7 +86,7 @@ namespace OCRTuner
         {
             if (!m_bIsIDRSReady)
             {
-                MessageBox.Show(this, "iDRS is not correctly configured: recognition is off.", Text);
+                MessageBox.Show(this, "The SDK is not correctly configured: recognition is off.", Text);
                 return;
             }
             using (var dlgOpen = new OpenFileDialog { Filter = "Images|*.png;*.jpg;*.jpeg;*.tif;*.tiff;*.bmp;*.gif|All files|*.*" })

@@ -11,7 +11,7 @@ namespace SharpReader15
         {
             PrintProgramInformation();
 
-            // Setup iDRS, identify user and load what is needed for this application.
+            // Setup the SDK, identify user and load what is needed for this application.
             if (SampleUtils.SetupIDRS() != 0)
             {
                 return;
@@ -24,7 +24,7 @@ namespace SharpReader15
             }
             else
             {
-                Console.WriteLine("iDRS is not correctly configured. Application will be closed.");
+                Console.WriteLine("The SDK is not correctly configured. Application will be closed.");
                 Console.WriteLine("Press any key to continue...");
                 Console.Read();
             }
@@ -34,8 +34,8 @@ namespace SharpReader15
 
         static void PrintProgramInformation()
         {
-            Console.WriteLine("The SharpReader15 program is a console application that illustrates the use of iDRS15 SDK for performing OCR recognition and document creation using C#.");
-            Console.WriteLine("The application shows you how to setup iDRS15 SDK environment in order to perform image preprocessing, OCR recognition and output document generation in several formats.");
+            Console.WriteLine("The SharpReader15 program is a console application that illustrates the use of the SDK for performing OCR recognition and document creation using C#.");
+            Console.WriteLine("The application shows you how to setup the SDK environment in order to perform image preprocessing, OCR recognition and output document generation in several formats.");
             Console.WriteLine("Full source code for the program can be found in folder samples\\dotnet\\SharpReader.");
             Console.WriteLine();
         }
