@@ -97,7 +97,9 @@ namespace SharpBarcode15
                                 objPageRecognition.Context = objBarcodeContext;
                                 break;
                             case "4":
-                                // The old context is replaced without being disposed here.
+                                // The old context is disposed before it is replaced, as the "all
+                                // types" choice of SetBarcodeParameters does.
+                                objBarcodeContext.Dispose();
                                 objBarcodeContext = new CBarcodeContext();
                                 objPageRecognition.Context = objBarcodeContext;
                                 break;
@@ -148,14 +150,14 @@ namespace SharpBarcode15
 
         /// <summary>
         /// Unlike SampleUtils.GetAnswerAsBoolean, this does not trim, so "y " is rejected and asked
-        /// again.
+        /// again. The end of the input counts as "n".
         /// </summary>
         private static bool GetAnswerYesNoFromConsole()
         {
             string strAnswer = "";
             do
             {
-                strAnswer = Console.ReadLine().ToLower();
+                strAnswer = (Console.ReadLine() ?? "n").ToLower();
             } while (!strAnswer.Equals("y") && !strAnswer.Equals("n"));
 
             Console.WriteLine("");
@@ -263,9 +265,9 @@ namespace SharpBarcode15
                     {
                         using (CImageSource objImageSource = new CImageSource(argIdrs))
                         {
-                            // Correction is skipped when the toolkit classifies the source as a
-                            // camera image. Only non-camera sources go through CPerspective.
-                            if (objImageSource.GetSourceType(objPage) != CImageSource.SourceType.CAMERA)
+                            // Only a source that the toolkit classifies as a camera image goes
+                            // through CPerspective; flat scans are left as they are.
+                            if (objImageSource.GetSourceType(objPage) == CImageSource.SourceType.CAMERA)
                             {
                                 using (CPerspective objImagePerspective = new CPerspective(objPage))
                                 {

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using iDRSSetupLibNet;
 
 namespace iDRSSetupLibNet
@@ -152,7 +153,7 @@ namespace iDRSSetupLibNet
 
         /// <summary>
         /// Loops until the trimmed, lower-cased answer is exactly "y" or "n", so "Y " is accepted
-        /// and "yes" is not.
+        /// and "yes" is not. The end of the input counts as "n".
         /// </summary>
         public static bool GetAnswerAsBoolean(string strQuestionText)
         {
@@ -160,7 +161,7 @@ namespace iDRSSetupLibNet
             Console.WriteLine(strQuestionText + " (y/n):");
             do
             {
-                strAnswer = Console.ReadLine().Trim().ToLower();
+                strAnswer = (Console.ReadLine() ?? "n").Trim().ToLower();
             } while (!strAnswer.Equals("y") && !strAnswer.Equals("n"));
 
             Console.WriteLine("");
@@ -210,7 +211,8 @@ namespace iDRSSetupLibNet
 
         /// <summary>
         /// Blocks until a line parses as Int32 within [iMinValue, iMaxValue], inclusive at both
-        /// ends. Input that does not parse or is out of range is read again without any message.
+        /// ends. Input that does not parse or is out of range is read again without any message;
+        /// the end of the input throws an EndOfStreamException.
         /// </summary>
         public static Int32 ReadValueFromConsole(Int32 iMinValue, Int32 iMaxValue)
         {
@@ -219,7 +221,7 @@ namespace iDRSSetupLibNet
 
             while (!bIS_READ)
             {
-                if (Int32.TryParse(Console.ReadLine(), out iUserValue))
+                if (Int32.TryParse(Console.ReadLine() ?? throw new EndOfStreamException(), out iUserValue))
                 {
                     if ((iUserValue >= iMinValue) &&
                         (iUserValue <= iMaxValue))
@@ -232,7 +234,8 @@ namespace iDRSSetupLibNet
         }
 
         /// <summary>
-        /// Unsigned version of the reader: negative input fails TryParse and is read again.
+        /// Unsigned version of the reader: negative input fails TryParse and is read again, and the
+        /// end of the input throws an EndOfStreamException.
         /// </summary>
         public static UInt32 ReadValueFromConsole(UInt32 uiMinValue, UInt32 uiMaxValue)
         {
@@ -241,7 +244,7 @@ namespace iDRSSetupLibNet
 
             while (!bIS_READ)
             {
-                if (UInt32.TryParse(Console.ReadLine(), out uiUserValue))
+                if (UInt32.TryParse(Console.ReadLine() ?? throw new EndOfStreamException(), out uiUserValue))
                 {
                     if ((uiUserValue >= uiMinValue) &&
                         (uiUserValue <= uiMaxValue))
