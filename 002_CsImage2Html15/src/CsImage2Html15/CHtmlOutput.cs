@@ -204,9 +204,11 @@ namespace CsImage2Html15
 
                 m_objStreamWriter.Write(string.Format("\n\t<td colspan={0} rowspan={1} {2}>", objCell.ColumnSpan, objCell.RowSpan, strStyleInformation));
 
+                // Each line ends with a break, as in text zones, so adjacent lines don't merge.
                 foreach (CPageTextLine objTextLine in objCell.TextLines)
                 {
                     AddLine(objTextLine);
+                    m_objStreamWriter.Write("<br>");
                 }
                 // Empty cells get a non-breaking space so they still render with their borders.
                 if (objCell.TextLines.Count == 0)
@@ -244,11 +246,16 @@ namespace CsImage2Html15
                 char c = s[m];
                 // Only ASCII letters and digits are written as-is. Every other character becomes a
                 // numeric character reference padded to at least four digits: a space becomes
-                // "&#0032;", and "<" becomes "&#0060;", which also escapes markup. Characters
-                // outside the BMP are encoded one UTF-16 half at a time.
+                // "&#0032;", and "<" becomes "&#0060;", which also escapes markup. A character
+                // outside the BMP is encoded once, from both of its UTF-16 halves.
                 if ((c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9'))
                 {
                     sbTextValue.Append(c);
+                }
+                else if (char.IsSurrogatePair(s, m))
+                {
+                    sbTextValue.Append(string.Format("&#{0:0000};", char.ConvertToUtf32(s, m)));
+                    m++;
                 }
                 else
                 {

@@ -1,5 +1,6 @@
 using IDRSNET;
  using System;
+ using System.IO;
  
  namespace iDRSSetupLibNet
  {
@@ -164,9 +165,8 @@ using IDRSNET;
              // Any other input is ignored without reprinting the prompt.
              while ((!answer.Equals("y")) && (!answer.Equals("n")))
              {
-                 // Console.ReadLine returns null at end of input, so Trim would throw here when
-                 // stdin is closed.
-                 answer = Console.ReadLine().Trim().ToLower();
+                 // Console.ReadLine returns null at end of input, which counts as "n".
+                 answer = (Console.ReadLine() ?? "n").Trim().ToLower();
              }
  
              Console.WriteLine("");
@@ -246,13 +246,13 @@ using IDRSNET;
          public static int ReadValueFromConsole(int iMinValue, int iMaxValue)
          {
              // Blocks until a line parses as an int within [iMinValue, iMaxValue], inclusive at
-             // both ends. Rejected lines produce no message.
+             // both ends. Rejected lines produce no message; the end of input throws.
              bool validValue = false;
              int value = -1;
  
              while (validValue == false)
              {
-                 if (int.TryParse(Console.ReadLine(), out value) && // Check if input value is an integer
+                 if (int.TryParse(Console.ReadLine() ?? throw new EndOfStreamException(), out value) && // Check if input value is an integer
                      iMinValue <= value && value <= iMaxValue) // Check if integer is in range [iMinValue;iMaxValue]
                  {
                      validValue = true;
@@ -271,13 +271,13 @@ using IDRSNET;
          public static uint ReadValueFromConsole(uint uiMinValue, uint uiMaxValue)
          {
              // Uses the unsigned overload so that values above int.MaxValue can be accepted. A
-             // negative entry fails to parse and is read again.
+             // negative entry fails to parse and is read again; the end of input throws.
              bool validValue = false;
              uint value = 0;
  
              while (validValue == false)
              {
-                 if (uint.TryParse(Console.ReadLine(), out value) && // Check if input value is an integer
+                 if (uint.TryParse(Console.ReadLine() ?? throw new EndOfStreamException(), out value) && // Check if input value is an integer
                      uiMinValue <= value && value <= uiMaxValue) // Check if integer is in range [iMinValue;iMaxValue]
                  {
                      validValue = true;
