@@ -98,7 +98,8 @@ namespace Samples.Tests
             {
                 string strImage = objFolder.TextImage("page.png", "Quick brown fox");
                 string strOutput = Run("4\n13\n1\n" + strImage + "\nn\n" + objFolder.File("none.txt") + "\n4\n2\n2\nn\n1\n" + strImage + "\nn\n" + objFolder.File("out.txt"));
-                Assert.Contains("The set of parameters provided is not supported.", strOutput);
+                Assert.Contains("No formatting parameters: please choose a listed format with option 4.", strOutput);
+                Assert.DoesNotContain("The set of parameters provided is not supported.", strOutput);
                 Assert.False(File.Exists(objFolder.File("none.txt")));
                 Assert.Equal("Quick brown fox", Words(objFolder.File("out.txt")));
             }

@@ -79,6 +79,13 @@ namespace SharpReader15
                             switch (strChoice)
                             {
                                 case "1":    // Create Document (Memory)
+                                    // After an unlisted format or encoding in option 4 there are no
+                                    // parameters to save with, so a format is asked for first.
+                                    if (DocumentOutputParameters == null)
+                                    {
+                                        Console.Error.WriteLine("No formatting parameters: please choose a listed format with option 4.");
+                                        break;
+                                    }
                                     // m_uiMemoryModel is written only by InitializeParameters (0)
                                     // and ChangeMemoryModel (menu option minus one). So 0 selects
                                     // the in-memory page set and 1 selects the temporary-file page
@@ -130,7 +137,7 @@ namespace SharpReader15
                                     // GetFormattingParameters returns null for an unlisted format,
                                     // and also for an unsupported text encoding. In that case
                                     // DocumentOutputParameters holds null until option 4 is chosen
-                                    // again.
+                                    // again, and option 1 creates no document.
                                     if (DocumentOutputParameters != null)
                                         DocumentOutputParameters.Dispose();
 
@@ -225,60 +232,70 @@ namespace SharpReader15
         {
             CPage Page = new CPage(argIdrs);
 
-            // The same three stopwatches are passed in for every page of every file in one run, so
-            // their readings add up over all pages rather than covering only this one.
-            argStopwatchTotal.Start(false);
-
-            // Load the source image indecated by its path
-            argStopwatchLoad.Start(false);
-            // uiPageIndex is zero-based. Callers loop from 0 to GetPageCount minus one.
-            Page.LoadSourceImage(strFilePath, true, uiPageIndex);
-
-            if (m_bDeskew)
+            try
             {
-                using (CDeskew Deskew = new CDeskew(argIdrs))
-                {
-                    // Apply the deskew operation to correct orientation anomalies
-                    Deskew.Deskew(Page);
-                }
-            }
+                // The same three stopwatches are passed in for every page of every file in one run, so
+                // their readings add up over all pages rather than covering only this one.
+                argStopwatchTotal.Start(false);
 
-            // Apply the perspective correction feature in case of pictures of paper under a certain angle
-            //(not applicable if source is raw PDF document)
-            if (m_bPerspectiveCorrection)
-            {
-                // The image source object is needed only to find out the file type, which decides
-                // whether correction applies.
-                using (CImageSource imageSource = new CImageSource(argIdrs))
+                // Load the source image indecated by its path
+                argStopwatchLoad.Start(false);
+                // uiPageIndex is zero-based. Callers loop from 0 to GetPageCount minus one.
+                Page.LoadSourceImage(strFilePath, true, uiPageIndex);
+
+                if (m_bDeskew)
                 {
-                    if (imageSource.GetSourceType(strFilePath) != CImageSource.SourceType.SOURCE_TYPE_RAW_PDF)
+                    using (CDeskew Deskew = new CDeskew(argIdrs))
                     {
-                        using (CPerspective Perspective = new CPerspective(Page))
-                        {
-                            // The detected corners are passed back unchanged, so the correction
-                            // uses exactly what the SDK found automatically.
-                            PerspectiveCorners Corners = Perspective.Corners;
-
-                            Perspective.Correct(Corners);
-                        }
+                        // Apply the deskew operation to correct orientation anomalies
+                        Deskew.Deskew(Page);
                     }
                 }
 
+                // Apply the perspective correction feature in case of pictures of paper under a certain angle
+                //(not applicable if source is raw PDF document)
+                if (m_bPerspectiveCorrection)
+                {
+                    // The image source object is needed only to find out the file type, which decides
+                    // whether correction applies.
+                    using (CImageSource imageSource = new CImageSource(argIdrs))
+                    {
+                        if (imageSource.GetSourceType(strFilePath) != CImageSource.SourceType.SOURCE_TYPE_RAW_PDF)
+                        {
+                            using (CPerspective Perspective = new CPerspective(Page))
+                            {
+                                // The detected corners are passed back unchanged, so the correction
+                                // uses exactly what the SDK found automatically.
+                                PerspectiveCorners Corners = Perspective.Corners;
+
+                                Perspective.Correct(Corners);
+                            }
+                        }
+                    }
+
+                }
+                // The load measurement includes deskew and perspective correction as well as decoding
+                // the image.
+                argStopwatchLoad.Stop();
+
+                argStopwatchRead.Start(false);
+                // Process page recognition
+                argPageRecognition.RecognizePage(Page, RecognitionEngines.RECOGNITION_ENGINE_OCR, true);
+                argStopwatchRead.Stop();
+
+                argStopwatchTotal.Stop();
+
+                // Ownership of the returned page moves to the caller, which disposes it with a using
+                // block.
+                return Page;
             }
-            // The load measurement includes deskew and perspective correction as well as decoding
-            // the image.
-            argStopwatchLoad.Stop();
-
-            argStopwatchRead.Start(false);
-            // Process page recognition
-            argPageRecognition.RecognizePage(Page, RecognitionEngines.RECOGNITION_ENGINE_OCR, true);
-            argStopwatchRead.Stop();
-
-            argStopwatchTotal.Stop();
-
-            // Ownership of the returned page moves to the caller, which disposes it with a using
-            // block.
-            return Page;
+            catch
+            {
+                // A page that fails to load or to be recognized is released here, since the
+                // caller gets no page to dispose.
+                Page.Dispose();
+                throw;
+            }
         }
 
         /// <summary>
@@ -426,22 +443,31 @@ namespace SharpReader15
                         {
                             // Create temporary XML page file           
                             string RecognitionOutputPath = Path.GetTempFileName();
-
-                            using (CExport Export = new CExport(ExportType.EXPORT_2_XML_FILE))
-                            {
-
-                                // Export page into the XML temp file 
-                                Export.Export(Page, RecognitionOutputPath);
-
-                            }
-
-
                             // Create temporary background image in PNG format 
                             var ImageOutputPath = Path.GetTempFileName();
-                            // The source image is saved as 24-bit PNG. The persistent page set
-                            // uses it as the page background when the document is saved.
-                            Page.SaveSourceImage(ImageOutputPath, FileFormat.FILE_FORMAT_PNG,
-                              new CImageOptionsPng(CImageOptionsPng.PngMode.PNG_MODE_24));
+                            try
+                            {
+                                using (CExport Export = new CExport(ExportType.EXPORT_2_XML_FILE))
+                                {
+
+                                    // Export page into the XML temp file 
+                                    Export.Export(Page, RecognitionOutputPath);
+
+                                }
+
+                                // The source image is saved as 24-bit PNG. The persistent page set
+                                // uses it as the page background when the document is saved.
+                                Page.SaveSourceImage(ImageOutputPath, FileFormat.FILE_FORMAT_PNG,
+                                  new CImageOptionsPng(CImageOptionsPng.PngMode.PNG_MODE_24));
+                            }
+                            catch
+                            {
+                                // The clean-up in finally walks only the page set, so files that
+                                // never reached it are deleted here.
+                                File.Delete(RecognitionOutputPath);
+                                File.Delete(ImageOutputPath);
+                                throw;
+                            }
 
                             // Append the image and recognition results storage paths to the PersistentPageSet
                             PageSetTemp.Add(RecognitionOutputPath, ImageOutputPath);
