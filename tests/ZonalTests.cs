@@ -107,6 +107,17 @@ namespace Samples.Tests
         }
 
         [Fact]
+        public void ReturnAndUnknownNumbersChangeNoZoneOrContext()
+        {
+            string strOutput = Run(TEXT_ZONE + "2\n1\n4\n2\n1\n4\n2\n\n2\n0\n3\nx\n3\n9\n5\n6\n2\n\n2\n16\n50\n4\n7\n8");
+            string strZones = strOutput.Substring(strOutput.LastIndexOf("The zones defined by you"));
+            Assert.Contains("1) ZoneType: TEXT, Top: 40, Left: 20, Bottom: 120, Right: 800, CONTEXT IDENTIFIER: 0", strZones);
+            Assert.DoesNotContain("2) ZoneType", strZones);
+            Assert.Contains("Invalid zone number.", strOutput);
+            Assert.Contains("3) Context type : BARCODE, Barcode type : Code128, CONTEXT IDENTIFIER : 2", strOutput.Substring(strOutput.LastIndexOf("The contexts defined by you")));
+        }
+
+        [Fact]
         public void DrawsTheZonesInTheirColours()
         {
             using (var objFolder = new TempFolder())

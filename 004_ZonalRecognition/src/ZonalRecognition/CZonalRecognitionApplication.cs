@@ -321,44 +321,50 @@ namespace ZonalRecognition
         /// </summary>
         void SaveZonesCopy(String strFilePath, ref IList<CRecognitionZone> rlstRecognitionZones, String strOutputFilePath)
         {            
-            // Load image.
-            CImage objImage = new CImage(new CIDRS());
-            // The image is loaded without deskew or rotation, so rectangles are drawn in the same
-            // frame the zones were defined in.
-            objImage.Load(strFilePath);
-
-            // Copy image.
-            CImage objImageCopy = (CImage)objImage.Clone();
-            CImagePixels objPixels = objImageCopy.ImagePixels;
-            
-            // Iterate over zones.
-            foreach (CRecognitionZone objRecoZone in rlstRecognitionZones)
+            // Load image. The SDK instance, the image and its copy are released when the drawing is
+            // saved or fails.
+            using (CIDRS objIDRS = new CIDRS())
+            using (CImage objImage = new CImage(objIDRS))
             {
-                byte bRed = 0;
-                byte bGreen = 0;
-                byte bBlue = 0;
+                // The image is loaded without deskew or rotation, so rectangles are drawn in the same
+                // frame the zones were defined in.
+                objImage.Load(strFilePath);
 
-                // On non-colour images all three components stay 0, so every zone is drawn black.
-                if (objImageCopy.ColorMode == ColorMode.COLOR_MODE_COLOR)
+                // Copy image.
+                using (CImage objImageCopy = (CImage)objImage.Clone())
                 {
-                    // Handwritten or other zone types fall through with black even on colour
-                    // images.
-                    if (objRecoZone.ZoneType == eZoneType.TEXT) 
-                        bRed = 0xFF;
+                    CImagePixels objPixels = objImageCopy.ImagePixels;
+            
+                    // Iterate over zones.
+                    foreach (CRecognitionZone objRecoZone in rlstRecognitionZones)
+                    {
+                        byte bRed = 0;
+                        byte bGreen = 0;
+                        byte bBlue = 0;
+
+                        // On non-colour images all three components stay 0, so every zone is drawn black.
+                        if (objImageCopy.ColorMode == ColorMode.COLOR_MODE_COLOR)
+                        {
+                            // Handwritten or other zone types fall through with black even on colour
+                            // images.
+                            if (objRecoZone.ZoneType == eZoneType.TEXT) 
+                                bRed = 0xFF;
 
 
-                    else if (objRecoZone.ZoneType == eZoneType.TEXT_FAINT)
-                        bGreen = 0xFF;
+                            else if (objRecoZone.ZoneType == eZoneType.TEXT_FAINT)
+                                bGreen = 0xFF;
 
-                    else if (objRecoZone.ZoneType == eZoneType.BARCODE)
-                        bBlue = 0xFF;
+                            else if (objRecoZone.ZoneType == eZoneType.BARCODE)
+                                bBlue = 0xFF;
+                        }
+                        CIDRSColor objColor = new CIDRSColor(bRed, bGreen, bBlue);
+                        DrawRectangle(objRecoZone.RecognitionZone.BoundingRect, ref objPixels, objColor);
+                    }
+
+                    // PNG is always written, whatever extension the output path has.
+                    objImageCopy.Save(strOutputFilePath, FileFormat.IDRS_PNG, new CImageOptionsPng(CImageOptionsPng.PngMode.IDRS_PNG_AUTO));
                 }
-                CIDRSColor objColor = new CIDRSColor(bRed, bGreen, bBlue);
-                DrawRectangle(objRecoZone.RecognitionZone.BoundingRect, ref objPixels, objColor);
             }
-
-            // PNG is always written, whatever extension the output path has.
-            objImageCopy.Save(strOutputFilePath, FileFormat.IDRS_PNG, new CImageOptionsPng(CImageOptionsPng.PngMode.IDRS_PNG_AUTO));
         }
 
         /// <summary>
@@ -366,16 +372,16 @@ namespace ZonalRecognition
         /// </summary>
         void DrawRectangle(CIDRSRect argRect, ref CImagePixels argImagePixels, CIDRSColor argColor)
         {
-            // Top and bottom edges span Left up to but excluding Right; the right column is drawn
-            // by the second loop.
-            for (UInt32 i = (UInt32)argRect.Left; i < argRect.Right; ++i)
+            // Top and bottom edges span Left up to and including Right, so both right-hand corners
+            // are drawn.
+            for (UInt32 i = (UInt32)argRect.Left; i <= argRect.Right; ++i)
             {
                 argImagePixels.SetPixelColor(i, (UInt32)argRect.Top, argColor);
                 argImagePixels.SetPixelColor(i, (UInt32)argRect.Bottom, argColor);
             }
 
-            // Left and right edges span Top up to but excluding Bottom, so the bottom-right corner
-            // pixel is not drawn.
+            // Left and right edges span Top up to but excluding Bottom, whose row the first loop
+            // draws.
             for (UInt32 i = (UInt32)argRect.Top; i < argRect.Bottom; ++i)
             {
                 argImagePixels.SetPixelColor((UInt32)argRect.Left, i, argColor);
@@ -551,6 +557,7 @@ namespace ZonalRecognition
             CStopwatch objStopwatchTotal = new CStopwatch();
             CStopwatch objStopwatchLoad  = new CStopwatch();
             CStopwatch objStopwatchRead  = new CStopwatch();
+            CStopwatch objStopwatchFormat = new CStopwatch();
 
             try
             {
@@ -561,10 +568,12 @@ namespace ZonalRecognition
                 {
                     // Starts timing to measure formatting time.
                     objStopwatchTotal.Start(false);
+                    objStopwatchFormat.Start();
 
                     SaveZonalOcr(objPage, strOutputFolder);
 
                     // End timing.
+                    objStopwatchFormat.Stop();
                     objStopwatchTotal.Stop();
                 }                
 
@@ -586,8 +595,7 @@ namespace ZonalRecognition
                     objStopwatchRead.GetElapsedTime(ref uiHour, ref uiMin, ref uiSec, ref uiMSec);
                     Console.WriteLine("Image reading: " + uiMin + "m " + uiSec + "s " + uiMSec + "ms");
 
-                    // No stopwatch is read for formatting; this line repeats the image-reading
-                    // values.
+                    objStopwatchFormat.GetElapsedTime(ref uiHour, ref uiMin, ref uiSec, ref uiMSec);
                     Console.WriteLine("Formatting: " + uiMin + "m " + uiSec + "s " + uiMSec + "ms");
                 }
             }
@@ -600,6 +608,7 @@ namespace ZonalRecognition
                 objStopwatchTotal.Dispose();
                 objStopwatchLoad.Dispose();
                 objStopwatchRead.Dispose();
+                objStopwatchFormat.Dispose();
             }
         }
 

@@ -32,9 +32,9 @@ namespace ZonalRecognition
                     case "2":
                         { 
                             Console.WriteLine("\nPlease enter the \"CONTEXT IDENTIFIER\" for the context you want to update: ");
-                            // Convert.ToUInt32 throws on empty or non-numeric input, and that
-                            // exception is not caught here.
-                            uint uiContextIdentifier = Convert.ToUInt32(Console.ReadLine());
+                            // Empty or non-numeric input is read again, as for a new context's
+                            // identifier.
+                            uint uiContextIdentifier = iDRSSetupLibNet.SampleUtils.ReadValueFromConsole(UInt32.MinValue, UInt32.MaxValue);
                             UpdateContext(ref objMultiContext, uiContextIdentifier);
                         }
                         break;

@@ -17,9 +17,10 @@ namespace ZonalRecognition
             eZoneType revZoneType = eZoneType.eZT_TEXT;
             uint uiStyle = 0;
             CIDRSRect objRect = new CIDRSRect();
-            // GetZoneData leaves the defaults in place when the user picks "Return" or enters an
-            // unknown choice, so a TEXT zone with an empty rectangle and style 0 is still added.
-            GetZoneData(objMultiContext, ref revZoneType, ref uiStyle, ref objRect);
+            // Picking "Return" in GetZoneData adds no zone; an unknown choice keeps the TEXT type
+            // and still reads the coordinates.
+            if (!GetZoneData(objMultiContext, ref revZoneType, ref uiStyle, ref objRect))
+                return;
 
             CRecognitionZone objZone = new CRecognitionZone(objRect, revZoneType, uiStyle);
             rlstRecognitionZones.Add(objZone);
@@ -28,9 +29,10 @@ namespace ZonalRecognition
         
         /// <summary>
         /// Fills the outputs in place: the rectangle is copied into argRect by op_Assign, and
-        /// ruiStyle is changed only when at least one context exists.
+        /// ruiStyle is changed only when at least one context exists. Returns false, with the
+        /// outputs untouched, when the user picks "Return".
         /// </summary>
-        public static void GetZoneData(CMultiContext objMultiContext, ref eZoneType revZoneType,
+        public static bool GetZoneData(CMultiContext objMultiContext, ref eZoneType revZoneType,
             ref uint ruiStyle, ref CIDRSRect argRect)
         {
             iDRSSetupLibNet.SampleUtils.StartConsoleMenu("Select Zone Type");
@@ -55,7 +57,7 @@ namespace ZonalRecognition
                         revZoneType = eZoneType.eZT_BARCODE;
                         break;
                 case "4":
-                        return;
+                        return false;
             }
             
             GetDimensionsForZone(ref argRect);
@@ -86,6 +88,7 @@ namespace ZonalRecognition
 
                 ruiStyle = iDRSSetupLibNet.SampleUtils.GetAnswerAsUInteger("Select the \"CONTEXT IDENTIFIER\" from the above contexts : ");
             }
+            return true;
         }
 
 
@@ -107,10 +110,11 @@ namespace ZonalRecognition
             CIDRSRect objRect = new CIDRSRect();
             uint uiStyle = 0;
             eZoneType revZoneType = eZoneType.eZT_TEXT;
-            GetZoneData(objMultiContext, ref revZoneType, ref uiStyle, ref objRect);
+            // Picking "Return" in the type menu leaves the zone as it was.
+            if (!GetZoneData(objMultiContext, ref revZoneType, ref uiStyle, ref objRect))
+                return;
 
-            // The zone is rebuilt from a fresh rectangle, so the old coordinates are always
-            // replaced, even when the user returns from the type menu with an empty rectangle.
+            // The zone is rebuilt from the fresh rectangle, so the old coordinates are replaced.
             CPolygon polyPoly = new CPolygon(objRect); 
             objZone.RecognitionZone = polyPoly;    
             // Every known type assigns the same two fields; an unmatched type leaves the old type
@@ -224,9 +228,8 @@ namespace ZonalRecognition
         public static void ChangeZones(CMultiContext objMultiContext, ref IList<CRecognitionZone> rlstRecognitionZones)
         {
             String sUserChoice;
-            // The delete path keeps this value between passes: if the number typed does not parse,
-            // the previously used number is reused. With the starting value of 1 that deletes the
-            // first zone.
+            // The zone number last entered. A number that does not parse or names no zone is
+            // reported and nothing is updated or deleted.
             uint uiZoneIndex = 1;
 
             do
@@ -248,21 +251,23 @@ namespace ZonalRecognition
                     case "2":
                         {
                             Console.WriteLine("Which zone you want to update. Please enter the number: ");
-                            uiZoneIndex = Convert.ToUInt32(Console.ReadLine());
-                            // Entering 0 makes uiIndex-1 wrap around to uint.MaxValue, and the int
-                            // cast in UpdateZone turns that into -1.
-                            UpdateZone(objMultiContext, uiZoneIndex-1, ref rlstRecognitionZones);
+                            if (uint.TryParse(Console.ReadLine(), out uiZoneIndex) && uiZoneIndex >= 1 && uiZoneIndex <= rlstRecognitionZones.Count)
+                                UpdateZone(objMultiContext, uiZoneIndex-1, ref rlstRecognitionZones);
+                            else
+                                Console.WriteLine("Invalid zone number.");
                         }
                         break;
                     case "3":
                         {
                             Console.WriteLine("Which zone you want to delete. Please enter the number: ");
                             uint uiEnteredIndex;
-                            if (uint.TryParse(Console.ReadLine(), out uiEnteredIndex))
+                            if (uint.TryParse(Console.ReadLine(), out uiEnteredIndex) && uiEnteredIndex >= 1 && uiEnteredIndex <= rlstRecognitionZones.Count)
                             {
                                 uiZoneIndex = uiEnteredIndex;
+                                DeleteZone(uiZoneIndex-1, ref rlstRecognitionZones);
                             }
-                            DeleteZone(uiZoneIndex-1, ref rlstRecognitionZones);
+                            else
+                                Console.WriteLine("Invalid zone number.");
                         }
                         break;
                     case "4":

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using IDRSNET;
 
 namespace iDRSSetupLibNet
@@ -169,9 +170,9 @@ namespace iDRSSetupLibNet
 
             do
             {
-                // Console.ReadLine returns null at end of input, so Trim would throw there instead
-                // of ending the loop.
-                strAnswer = Console.ReadLine().Trim().ToLower();
+                // Console.ReadLine returns null at end of input, which counts as "n" and ends the
+                // loop.
+                strAnswer = (Console.ReadLine() ?? "n").Trim().ToLower();
             } while (!strAnswer.Equals("y") && !strAnswer.Equals("n"));
 
             Console.WriteLine("");
@@ -260,12 +261,12 @@ namespace iDRSSetupLibNet
             int iValue = -1;
 
             // Loops with no new prompt until a line parses and falls within the inclusive bounds;
-            // if the minimum exceeds the maximum it never returns.
+            // if the minimum exceeds the maximum it never returns. The end of input throws.
             while (!bConversionSuccess)
             {
                 // A failed parse sets iValue to 0, but the range test is guarded by the parse
                 // result, so that 0 is never returned by mistake.
-                bool bParseSucceeded = Int32.TryParse(Console.ReadLine(), out iValue);
+                bool bParseSucceeded = Int32.TryParse(Console.ReadLine() ?? throw new EndOfStreamException(), out iValue);
 
                 // Both bounds are inclusive.
                 if (bParseSucceeded && iMinValue <= iValue && iValue <= iMaxValue)
@@ -288,8 +289,9 @@ namespace iDRSSetupLibNet
 
             while (!bConversionSuccess)
             {
-                // Negative input fails UInt32.TryParse and is asked for again, not wrapped.
-                bool bParseSucceeded = UInt32.TryParse(Console.ReadLine(), out uiValue);                
+                // Negative input fails UInt32.TryParse and is asked for again, not wrapped. The end
+                // of input throws.
+                bool bParseSucceeded = UInt32.TryParse(Console.ReadLine() ?? throw new EndOfStreamException(), out uiValue);                
 
                 if (bParseSucceeded && uiMinValue <= uiValue && uiValue <= uiMaxValue)
                 {
