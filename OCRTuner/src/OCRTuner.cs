@@ -340,7 +340,7 @@ namespace OCRTuner
             get { return pdfOutputBookmarks; }
             set { pdfOutputBookmarks = value; }
         }
-}
+    }
     static class Program
     {
         /// <summary>

@@ -9,7 +9,7 @@ namespace iDRSSetupLibNet
     /// </summary>
     public class SampleUtils
     {
-         /// <summary>
+        /// <summary>
         /// Setup iDRS SDK.
         /// </summary>
         public static int SetupIDRS()
@@ -36,7 +36,7 @@ namespace iDRSSetupLibNet
             SampleSetup.ShowIntroMessage();
         }
 
-                /// <summary>
+        /// <summary>
         /// Make sure that the SDK is correctly configured. Return <code>true</code> if the iDRS is configured for the specified use.
         /// </summary>
         public static bool IsIDRSEnvironmentReady(bool bCheckOcr, bool bCheckBarcode, bool bCheckDocumentOutput, bool bCheckPrepro, bool bCheckImageFile)
@@ -90,7 +90,7 @@ namespace iDRSSetupLibNet
             return bReturnValue;
         }
 
-                /// <summary>
+        /// <summary>
         /// End the use of iDRS.
         /// </summary>
         public static void UnloadIDRS()
