@@ -306,10 +306,10 @@ namespace SharpReader15
         /// <param name="argDocumentOutputParameters">A CDocumentOutputParameters instance</param>
         private void CreateDocumentMemory(CIDRS argIdrs, CPageRecognition argPageRecognition, CDocumentOutputParameters argDocumentOutputParameters)
         {
-            // This method creates four stopwatches: the overall total, the accumulated per-page
-            // time, image loading with clean-up, and recognition only.
+            // This method creates four stopwatches: formatting, the overall total (which also
+            // accumulates the per-page time), image loading with clean-up, and recognition only.
+            CStopwatch FormattingStopwatch = new CStopwatch();
             CStopwatch TotalStopwatch = new CStopwatch();
-            CStopwatch ReadAndReturnStopwatch = new CStopwatch();
             CStopwatch LoadStopwatch = new CStopwatch();
             CStopwatch ReadStopwatch = new CStopwatch();
 
@@ -329,7 +329,7 @@ namespace SharpReader15
                     {
 
                         // Read pages one by one and put it in list
-                        using (CPage Page = ReadPage(argIdrs, argPageRecognition, ReadAndReturnStopwatch, LoadStopwatch, ReadStopwatch, strFilePath, i))
+                        using (CPage Page = ReadPage(argIdrs, argPageRecognition, TotalStopwatch, LoadStopwatch, ReadStopwatch, strFilePath, i))
                         {
                             // The page is added to the set before the using block disposes it.
                             // Moving the Add after the block would pass a disposed page.
@@ -356,12 +356,11 @@ namespace SharpReader15
 
                 Console.WriteLine();
                 // Start exporting
-                ReadAndReturnStopwatch.Start(false);
+                TotalStopwatch.Start(false);
 
-                // TotalStopwatch covers only the Save call and is printed as "Formatting".
-                // ReadAndReturnStopwatch already holds all per-page time and keeps running through
-                // the save, so it is printed as the overall total.
-                TotalStopwatch.Start();
+                // FormattingStopwatch covers only the Save call. TotalStopwatch already holds all
+                // per-page time and keeps running through the save.
+                FormattingStopwatch.Start();
 
                 // Append all read pages then export the result together        
                 using (CDocumentOutput Document = new CDocumentOutput(argIdrs))
@@ -371,8 +370,8 @@ namespace SharpReader15
                     Document.Save(strFilePathOut, argDocumentOutputParameters, MemoryPageSet);
                 }
 
+                FormattingStopwatch.Stop();
                 TotalStopwatch.Stop();
-                ReadAndReturnStopwatch.Stop();
 
                 // Hours are read but never printed. A run of 1 h 2 m 3 s shows as "2m 3s".
                 uint uiHour, uiMin, uiSec, uiMs;
@@ -380,7 +379,7 @@ namespace SharpReader15
                 uiHour = uiMin = uiSec = uiMs = 0;
                 // The same four variables are reused for each stopwatch reading, so each print
                 // must follow its own GetElapsedTime call.
-                ReadAndReturnStopwatch.GetElapsedTime(ref uiHour, ref uiMin, ref uiSec, ref uiMs);
+                TotalStopwatch.GetElapsedTime(ref uiHour, ref uiMin, ref uiSec, ref uiMs);
                 // Number formatting
                 Console.WriteLine("Total elapsed time: " + uiMin.ToString() + "m " + uiSec.ToString() + "s " + uiMs.ToString() + "ms");
 
@@ -390,7 +389,7 @@ namespace SharpReader15
                 ReadStopwatch.GetElapsedTime(ref uiHour, ref uiMin, ref uiSec, ref uiMs);
                 Console.WriteLine("Image reading: " + uiMin.ToString() + "m " + uiSec.ToString() + "s " + uiMs.ToString() + "ms");
 
-                TotalStopwatch.GetElapsedTime(ref uiHour, ref uiMin, ref uiSec, ref uiMs);
+                FormattingStopwatch.GetElapsedTime(ref uiHour, ref uiMin, ref uiSec, ref uiMs);
                 Console.WriteLine("Formatting: " + uiMin.ToString() + "m " + uiSec.ToString() + "s " + uiMs.ToString() + "ms");
             }
             catch (CIDRSException e)
@@ -401,8 +400,8 @@ namespace SharpReader15
             {
                 // The page set and the stopwatches are released on both success and error paths.
                 MemoryPageSet.Dispose();
+                FormattingStopwatch.Dispose();
                 TotalStopwatch.Dispose();
-                ReadAndReturnStopwatch.Dispose();
                 LoadStopwatch.Dispose();
                 ReadStopwatch.Dispose();
             }
@@ -417,8 +416,8 @@ namespace SharpReader15
         /// <param name="argDocumentOutputParameters">A CDocumentOutputParameters instance</param>
         private void CreateDocumentTemporaryFiles(CIDRS argIdrs, CPageRecognition argPageRecognition, CDocumentOutputParameters argDocumentOutputParameters)
         {
+            CStopwatch FormattingStopwatch = new CStopwatch();
             CStopwatch TotalStopwatch = new CStopwatch();
-            CStopwatch ReadAndReturnStopwatch = new CStopwatch();
             CStopwatch LoadStopwatch = new CStopwatch();
             CStopwatch ReadStopwatch = new CStopwatch();
 
@@ -438,7 +437,7 @@ namespace SharpReader15
                     // Read all pages ofthe processed document
                     for (uint i = 0; i < uiPageCount; i++)
                     {
-                        using (CPage Page = ReadPage(argIdrs, argPageRecognition, ReadAndReturnStopwatch,
+                        using (CPage Page = ReadPage(argIdrs, argPageRecognition, TotalStopwatch,
                            LoadStopwatch, ReadStopwatch, strFilePath, i))
                         {
                             // Create temporary XML page file           
@@ -494,9 +493,9 @@ namespace SharpReader15
 
                 // The timing layout is the same as in CreateDocumentMemory: total time accumulates
                 // from the per-page reads through the save.
-                ReadAndReturnStopwatch.Start(false);
+                TotalStopwatch.Start(false);
 
-                TotalStopwatch.Start();
+                FormattingStopwatch.Start();
                 // Merge temporary files and create output document
 
                 using (CDocumentOutput Document = new CDocumentOutput(argIdrs))
@@ -508,12 +507,12 @@ namespace SharpReader15
                     Document.Save(strFilePathOut, argDocumentOutputParameters, PageSetTemp);
                 }
 
+                FormattingStopwatch.Stop();
                 TotalStopwatch.Stop();
-                ReadAndReturnStopwatch.Stop();
 
                 uint uiHour, uiMin, uiSec, uiMs;
                 uiHour = uiMin = uiSec = uiMs = 0;
-                ReadAndReturnStopwatch.GetElapsedTime(ref uiHour, ref uiMin, ref uiSec, ref uiMs);
+                TotalStopwatch.GetElapsedTime(ref uiHour, ref uiMin, ref uiSec, ref uiMs);
                 Console.WriteLine("Total elapsed time: " + uiMin.ToString() + "m " + uiSec.ToString() + "s " + uiMs.ToString() + "ms");
 
                 LoadStopwatch.GetElapsedTime(ref uiHour, ref uiMin, ref uiSec, ref uiMs);
@@ -522,7 +521,7 @@ namespace SharpReader15
                 ReadStopwatch.GetElapsedTime(ref uiHour, ref uiMin, ref uiSec, ref uiMs);
                 Console.WriteLine("Image reading: " + uiMin.ToString() + "m " + uiSec.ToString() + "s " + uiMs.ToString() + "ms");
 
-                TotalStopwatch.GetElapsedTime(ref uiHour, ref uiMin, ref uiSec, ref uiMs);
+                FormattingStopwatch.GetElapsedTime(ref uiHour, ref uiMin, ref uiSec, ref uiMs);
                 Console.WriteLine("Formatting: " + uiMin.ToString() + "m " + uiSec.ToString() + "s " + uiMs.ToString() + "ms");
 
             }
@@ -546,8 +545,8 @@ namespace SharpReader15
                 }
 
                 PageSetTemp.Dispose();
+                FormattingStopwatch.Dispose();
                 TotalStopwatch.Dispose();
-                ReadAndReturnStopwatch.Dispose();
                 LoadStopwatch.Dispose();
                 ReadStopwatch.Dispose();
 
@@ -1693,7 +1692,7 @@ namespace SharpReader15
         {
             // Every mode passed in must have an entry here, or the lookup throws
             // KeyNotFoundException.
-            Dictionary<eRetainColorMode, String> dictUiQualityFactor = new Dictionary<eRetainColorMode, string>
+            Dictionary<eRetainColorMode, String> dictUiRetainColorMode = new Dictionary<eRetainColorMode, string>
                 {
                     {eRetainColorMode.NO_RETAIN, "Retain no color."},
                     {eRetainColorMode.RETAIN_COLOR_OF_TEXT, "Retain color of text."},
@@ -1707,7 +1706,7 @@ namespace SharpReader15
             int iKey = 1;
             foreach (eRetainColorMode enRetainColorMode in listAvailableColorModes)
             {
-                Console.WriteLine(String.Format("({0}) {1}", iKey, dictUiQualityFactor[enRetainColorMode]));
+                Console.WriteLine(String.Format("({0}) {1}", iKey, dictUiRetainColorMode[enRetainColorMode]));
                 iKey++;
             }
 
@@ -1866,7 +1865,7 @@ namespace SharpReader15
         private void ChangeThreadUsage()
         {
             // This is the logical processor count reported by the runtime.
-            int iOccupation = Environment.ProcessorCount;
+            int iProcessorCount = Environment.ProcessorCount;
 
             Console.WriteLine();
             Console.WriteLine();
@@ -1874,15 +1873,15 @@ namespace SharpReader15
             Console.WriteLine("Please note that setting the thread count to a larger value than the available CPU cores can degrade the overall performance.");
             Console.WriteLine();
 
-            Console.WriteLine("Your current computer has {0} available cores", iOccupation);
+            Console.WriteLine("Your current computer has {0} available cores", iProcessorCount);
             Console.WriteLine("Available options:");
             Console.WriteLine("0 - allow iDRS to chose the optimal value for processor usage");
             Console.WriteLine("1 - single thread");
-            Console.WriteLine("2 to {0} (or more) threads", iOccupation);
+            Console.WriteLine("2 to {0} (or more) threads", iProcessorCount);
 
             // Input is limited to 0 through the processor count, so the cast to uint never sees a
             // negative value. 0 lets the SDK choose the thread count.
-            m_uiThreadCount = (uint)SampleUtils.GetAnswerAsInteger("Please enter the desired number of threads", 0, iOccupation);
+            m_uiThreadCount = (uint)SampleUtils.GetAnswerAsInteger("Please enter the desired number of threads", 0, iProcessorCount);
         }
     }
 }

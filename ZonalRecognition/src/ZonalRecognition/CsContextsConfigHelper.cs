@@ -83,14 +83,14 @@ namespace ZonalRecognition
 
                     // LanguageSet[0] is read without checking the count, so an OCR context whose
                     // language set is empty would throw here.
-                    Language LevLang = objOcrContext.LanguageSet[0]; // 0 index is for primary language
+                    Language evLanguage = objOcrContext.LanguageSet[0]; // 0 index is for primary language
                     if (revTextType == eTextType.eTT_COMBINED && bDisplayIcrContext==true)
                     {
-                        Console.WriteLine((uiIndex+1) + ") Context type : OCR TEXT HAND, Language : " + LevLang + ", CONTEXT IDENTIFIER : " + nStyleId);
+                        Console.WriteLine((uiIndex+1) + ") Context type : OCR TEXT HAND, Language : " + evLanguage + ", CONTEXT IDENTIFIER : " + nStyleId);
                     }
                     else if(revTextType == eTextType.eTT_PRINTED && bDisplayOcrContext==true )
                     {
-                        Console.WriteLine((uiIndex+1) + ") Context type : OCR TEXT, Language : " + LevLang + ", CONTEXT IDENTIFIER : " + nStyleId);
+                        Console.WriteLine((uiIndex+1) + ") Context type : OCR TEXT, Language : " + evLanguage + ", CONTEXT IDENTIFIER : " + nStyleId);
                     }
                 }
                 else if (objBaseContext.ContextType == CBaseContext.eContextType.ECT_BARCODE && bDisplayBarcodeContext == true)
@@ -223,11 +223,11 @@ namespace ZonalRecognition
             {
                 // The identifier is not checked for uniqueness against the existing contexts, and
                 // a value above int.MaxValue turns negative when cast.
-                int bytLastStyleId = (int)GetContextIdentifier();
+                int nStyleId = (int)GetContextIdentifier();
 
                 // Add the newly constucted context into the list 
                 objContext.WorkDepth = ucDepth;
-                objMultiContext.Add(objContext, bytLastStyleId);
+                objMultiContext.Add(objContext, nStyleId);
             }
         }
 

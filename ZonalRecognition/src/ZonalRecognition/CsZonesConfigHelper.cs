@@ -42,10 +42,10 @@ namespace ZonalRecognition
             Console.WriteLine("(4) Return to previous menu.");
             Console.Write("Please enter your choice : ");
                         
-            string strRecognitionEngineChoice = Console.ReadLine().Trim();
+            string strZoneTypeChoice = Console.ReadLine().Trim();
             // Choice "4" returns before the coordinates are read, and any other unknown input
             // falls through with the zone type the caller passed in.
-            switch (strRecognitionEngineChoice)
+            switch (strZoneTypeChoice)
             {
                 case "1":
                     revZoneType = eZoneType.eZT_TEXT;
@@ -115,8 +115,7 @@ namespace ZonalRecognition
                 return;
 
             // The zone is rebuilt from the fresh rectangle, so the old coordinates are replaced.
-            CPolygon polyPoly = new CPolygon(objRect); 
-            objZone.RecognitionZone = polyPoly;    
+            objZone.RecognitionZone = new CPolygon(objRect);
             // Every known type assigns the same two fields; an unmatched type leaves the old type
             // and style in place while the polygon above is still replaced.
             switch (revZoneType)
