@@ -29,13 +29,11 @@ namespace CsImage2Html15
             switch (argZone.ZoneType)
             {
                 case eZoneType.eZoneTypeText:
-                    CPageZoneText acZoneAsText = new CPageZoneText(argZone);
-                    AddTextZone(acZoneAsText);
+                    AddTextZone(new CPageZoneText(argZone));
                     break;
 
                 case eZoneType.eZoneTypeTable:
-                    CPageZoneTable acZoneAsTable = new CPageZoneTable(argZone);
-                    AddTableZone(acZoneAsTable);
+                    AddTableZone(new CPageZoneTable(argZone));
                     break;
             }
         }
