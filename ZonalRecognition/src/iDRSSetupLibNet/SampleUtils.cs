@@ -195,7 +195,7 @@ namespace iDRSSetupLibNet
             Console.WriteLine(strQuestionText);
 
             // The cast cannot truncate because the read value is limited to 0-255.
-            byte bValueRead = (byte)ReadValueFromConsole(0, 255);
+            byte bValueRead = (byte)ReadValueFromConsole(byte.MinValue, byte.MaxValue);
 
             Console.WriteLine();
 
@@ -242,9 +242,9 @@ namespace iDRSSetupLibNet
         {
             Console.WriteLine(strQuestionText);
 
-            // The uint literals select the unsigned overload; 0 and UInt32.MaxValue accept any
-            // parsable non-negative value.
-            UInt32 uiValueRead = ReadValueFromConsole(0, UInt32.MaxValue);
+            // The UInt32 bounds select the unsigned overload and accept any parsable non-negative
+            // value.
+            UInt32 uiValueRead = ReadValueFromConsole(UInt32.MinValue, UInt32.MaxValue);
 
             Console.WriteLine("");
 
