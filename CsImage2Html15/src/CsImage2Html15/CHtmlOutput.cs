@@ -73,15 +73,13 @@ namespace CsImage2Html15
             int k = 0;
             foreach (CPageWord objWord in argPageTextLine.Words)
             {
-                IPageElementList<CPageTextElement> lstTextElements = objWord.TextElements;
-
                 if (k != 0)
                 {
                     m_objStreamWriter.Write(" ");
                 }
                 k++;
 
-                foreach (CPageTextElement objTextElement in lstTextElements)
+                foreach (CPageTextElement objTextElement in objWord.TextElements)
                 {
                     WriteTextElement(objTextElement);
                 }
@@ -92,13 +90,9 @@ namespace CsImage2Html15
         {
             foreach (CPageParagraphsGroup objParaGroup in argPageTextZone.ParagraphsGroups)
             {
-                IPageElementList<CPageParagraph> lstParagraphs = objParaGroup.Paragraphs;
-
-                foreach (CPageParagraph objPara in lstParagraphs)
+                foreach (CPageParagraph objPara in objParaGroup.Paragraphs)
                 {
-                    IPageElementList<CPageTextLine> lstTextLines = objPara.Lines;
-
-                    foreach (CPageTextLine objTextLine in lstTextLines)
+                    foreach (CPageTextLine objTextLine in objPara.Lines)
                     {
                         AddLine(objTextLine);
                         m_objStreamWriter.Write("<br>\n");

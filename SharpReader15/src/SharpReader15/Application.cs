@@ -1536,9 +1536,7 @@ namespace SharpReader15
                 Console.WriteLine("This parameter enables a specific mode for working around a bug existing in the native readers of some platforms that does not read properly PDF (Mainly the native reader on MAC OS X and IOS).");
                 Console.WriteLine("Most of the PDF readers, including Adobe Reader are able to read properly PDF-iHQC on any platform.");
                 Console.WriteLine("");
-                bool bHighResolutionForeground = SampleUtils.GetAnswerAsBoolean("Enable?");
-
-                pIhqcParameters.HighResolutionForeground = bHighResolutionForeground;
+                pIhqcParameters.HighResolutionForeground = SampleUtils.GetAnswerAsBoolean("Enable?");
             }
 
             pIhqcParameters.CompressionLevel = selectedCompressionLevel;

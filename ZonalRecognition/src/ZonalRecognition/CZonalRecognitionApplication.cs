@@ -237,8 +237,6 @@ namespace ZonalRecognition
         string DisplayMenuAndReadOption()
         {
             // Display our menu.
-            String strUserChoice = "";
-
             SampleUtils.StartConsoleMenu("Main menu");
             Console.WriteLine("(" + MENU_RECOGNITION + ") Perform zonal recognition.");
             Console.WriteLine("(" + MENU_ZONAL_PARAMETERS + ") Add/Update/Delete zones.");
@@ -251,10 +249,7 @@ namespace ZonalRecognition
             Console.WriteLine("(" + MENU_EXIT + ") Exit.");
             
             // Read & format input.
-            strUserChoice = Console.ReadLine().ToLower().Trim();
-
-            // Done.
-            return strUserChoice;
+            return Console.ReadLine().ToLower().Trim();
         }
 
         /// <summary>

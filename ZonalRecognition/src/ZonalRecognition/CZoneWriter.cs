@@ -71,8 +71,7 @@ namespace ZonalRecognition
         public void SaveBarcodeResult(StreamWriter argStreamWriter)
         {            
             // Each barcode found in the zone gets one line.
-            IList<CIDRSDocBarcodeData> listDocBarcodeDatas = m_objDocZone.BarcodeZone.BarcodeDataVector;
-            foreach (CIDRSDocBarcodeData objBarcodeData in listDocBarcodeDatas)
+            foreach (CIDRSDocBarcodeData objBarcodeData in m_objDocZone.BarcodeZone.BarcodeDataVector)
             {
                  argStreamWriter.Write(objBarcodeData.Text);
                  // Lines end in a bare "\n" rather than Environment.NewLine.
@@ -93,8 +92,7 @@ namespace ZonalRecognition
                 {
                     // A text element may be more than one character, so its full Text string is
                     // written.
-                    string strSmallChar = objDocWord.TextElements[(int)uiCurrTextEl].Text;
-                    argStreamWriter.Write(strSmallChar);                
+                    argStreamWriter.Write(objDocWord.TextElements[(int)uiCurrTextEl].Text);
                 }
 
                 // Separate the words with a space.
