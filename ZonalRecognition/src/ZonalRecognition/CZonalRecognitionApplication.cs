@@ -340,8 +340,8 @@ namespace ZonalRecognition
                         // On non-colour images all three components stay 0, so every zone is drawn black.
                         if (objImageCopy.ColorMode == ColorMode.COLOR_MODE_COLOR)
                         {
-                            // Handwritten or other zone types fall through with black even on colour
-                            // images.
+                            // Text zones are red, handwritten zones green and barcode zones blue;
+                            // other zone types fall through with black even on colour images.
                             if (objRecoZone.ZoneType == eZoneType.TEXT) 
                                 bRed = 0xFF;
 

@@ -48,7 +48,7 @@ namespace ZonalRecognition
                         SaveBarcodeResult(objStreamWriter);
                         break;
 
-                    // Other zone types, such as handwritten zones, still produce an empty file.
+                    // Other zone types still produce an empty file.
                     default:
                         break;
                }

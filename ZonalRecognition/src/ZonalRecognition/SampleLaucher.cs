@@ -23,13 +23,13 @@ namespace ZonalRecognition
                 return;
             }
 
-            // Make sure our SDK is correctly configured.
+            // Make sure our SDK is correctly configured. The flags request OCR, PREPRO and
+            // IMAGE_FILE and skip BARCODE and DOCUMENT_OUTPUT, even though a barcode context is
+            // created later.
             if (SampleUtils.IsIDRSEnvironmentReady(true, false,false,true, true))
             {
                 // Launch the application.
                 CZonalRecognitionApplication objZonalRecognitionApplication = new CZonalRecognitionApplication();
-                // The flags request OCR, PREPRO and IMAGE_FILE and skip BARCODE and
-                // DOCUMENT_OUTPUT, even though a barcode context is created later.
                 objZonalRecognitionApplication.Run();
             }
             else
